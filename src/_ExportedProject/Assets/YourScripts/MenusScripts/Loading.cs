@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Loading : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+        Application.LoadLevelAsync("InGame");
+	}
+}
