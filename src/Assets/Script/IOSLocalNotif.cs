@@ -35,5 +35,13 @@ public class IOSLocalNotif : MonoBehaviour
 
     public void createNotifs()
     {
+        UnityEngine.iOS.NotificationServices.CancelAllLocalNotifications();
+        for (int i = 0; i < time.Length; i++)
+        {
+            UnityEngine.iOS.LocalNotification notif = new UnityEngine.iOS.LocalNotification();
+            notif.fireDate = System.DateTime.Now.AddDays(time[i]);
+            notif.alertBody = contents[i];
+            UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notif);
+        }
     }
 }

@@ -109,7 +109,7 @@ public class CloudManager : MonoBehaviour {
 		}
 
 		Debug.Log ("comparaison local/cloud : " + SaveVar.Instance.prefHighScore.val + "/" + cloudHighscore);
-		PluginScript.Instance.submitScore("com.example.game.Plumber2.Leaderboard", SaveVar.Instance.prefHighScore.val);
+		PluginScript.Instance.submitScore("com.renrivan.game.Plumber2.Leaderboard", SaveVar.Instance.prefHighScore.val);
 
 		// Récupération des niveaux
 		string dataFromCloud = dataFromCloudFull[0];

@@ -1,0 +1,72 @@
+// Stands in for Unity Ads (namespace UnityEngine.Advertisements): the ad service that offers the rewarded video.
+// No video is ever ready, unless a test's own call to Advertisement.MakeVideoReady(outcome) readies one and
+// says how it will end; Show plays that one video (prints it) and hands its outcome to ShowOptions.resultCallback.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public bool pause;
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement
+	{
+		static bool videoReady;
+		static ShowResult videoOutcome;
+
+		// What the service received: the game id given to Initialize, and one "zone result" line per Show.
+		public static string gameId;
+		public static bool testMode;
+		public static readonly List<string> shows = new List<string>();
+
+		// The game runs on a device where the service is available.
+		public static bool isSupported { get { return true; } }
+
+		public static bool isInitialized { get { return gameId != null; } }
+
+		public static void Initialize(string appId, bool testMode = false)
+		{
+			gameId = appId;
+			Advertisement.testMode = testMode;
+			Debug.Log("[ads] initialized with game id " + appId + (testMode ? " (test mode)" : ""));
+		}
+
+		public static bool isReady(string zoneId = null)
+		{
+			return videoReady;
+		}
+
+		public static void Show(string zoneId = null, ShowOptions options = null)
+		{
+			ShowResult result;
+			if (videoReady)
+			{
+				videoReady = false;
+				result = videoOutcome;
+				Debug.Log("[ads] video of zone " + zoneId + " plays" + (options != null && options.pause ? " (game paused)" : "") + ": " + result);
+			}
+			else
+			{
+				result = ShowResult.Failed;
+				Debug.Log("[ads] no video ready for zone " + zoneId + ": " + result);
+			}
+			shows.Add(zoneId + " " + result);
+			if (options != null && options.resultCallback != null)
+			{
+				options.resultCallback(result);
+			}
+		}
+
+		// For tests only: one video becomes ready; shown, it ends with outcome.
+		public static void MakeVideoReady(ShowResult outcome)
+		{
+			videoReady = true;
+			videoOutcome = outcome;
+		}
+	}
+}
