@@ -213,6 +213,7 @@ static class GameScene
 		Sprite(bonus, "");
 		pipe.TP_bonus = Tween<TweenPosition>(bonus, 0.3f);
 		pipe.bonusID = -1;
+		pipe.b_isEBT = true;
 		pipe.particleSmoke = smoke;
 		return go;
 	}

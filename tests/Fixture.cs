@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,49 @@ public abstract class GameTest : IDisposable
 	protected void Key(KeyCode key) { Program.Key(key); }
 	protected static GameObject Find(string name) { return GameObject.Find(name); }
 	protected static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
+
+	// Turns each pipe of the level's path, tap by tap as a player would, until it opens towards the valve, the
+	// outlet and each neighbour the level joined it to.
+	protected void SolveLevel()
+	{
+		foreach (GameObject go in LevelGenerator.Instance.l_allPipes.ToArray())
+		{
+			PipeScript pipe = go.GetComponent<PipeScript>();
+			bool[] needed = new bool[4];
+			for (int d = 0; d < 4; d++)
+			{
+				GameObject next = pipe.go_voisins[d];
+				needed[d] = (d == 0 && pipe.b_isStartPipe) || (d == 2 && pipe.b_isEndPipe)
+					|| (next != null && (pipe.go_child.Contains(next) || next.GetComponent<PipeScript>().go_child.Contains(go)));
+			}
+			for (int turn = 0; turn < 4 && !Opens(pipe, needed) && !GameManager.Instance.b_isEnd; turn++)
+			{
+				Tap(go.name);
+				Wait(0.3f);
+			}
+		}
+	}
+
+	static bool Opens(PipeScript pipe, bool[] needed)
+	{
+		for (int d = 0; d < 4; d++)
+			if (needed[d] && pipe.i_currentPipeNodePos[d] != 1)
+				return false;
+		return true;
+	}
+
+	// Plays the way from the home screen into a level: mode, then the level button of the chapter shown.
+	protected void OpenLevel(string mode, int level)
+	{
+		Wait(4);
+		SaveVar.Instance.prefFirstLaunch.val = false;
+		Tap("Home_Play");
+		Wait(0.5f);
+		Tap(mode);
+		Wait(0.5f);
+		Tap("Level-" + level.ToString("D2"));
+		Wait(2);
+	}
 
 	public void Dispose()
 	{

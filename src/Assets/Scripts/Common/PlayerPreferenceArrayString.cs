@@ -30,7 +30,15 @@ public class PlayerPreferenceArrayString
             PlayerPrefs.Save();
             if (onchange != null)
             {
-                onchange(index, value);
+                foreach (Action<int, string> listener in onchange.GetInvocationList())
+                {
+                    // the listener of a script destroyed with its scene is dropped
+                    UnityEngine.Object owner = listener.Target as UnityEngine.Object;
+                    if (!ReferenceEquals(owner, null) && owner == null)
+                        onchange -= listener;
+                    else
+                        listener(index, value);
+                }
             }
             if (onChangeActions != null)
             {
