@@ -287,7 +287,7 @@ static class GameScene
 
 		GameObject loading = Obj("BGLoading", p);
 		loading.AddComponent<UIPanel>().alpha = 1f;
-		pause.BGloading = Fade(loading, 1f, 0f, 0.5f);
+		pause.BGloading = Fade(loading, 1f, 0f, 0.5f, true);
 
 		GameObject panelPause = Obj("PanelPause", p);
 		pause.panelPause = panelPause;
