@@ -355,17 +355,10 @@ static class GameScene
 				field.SetValue(pause, Sound(field.Name));
 
 		// The tutorial popup slides in while the game is paused (Time.timeScale 0).
-		GameObject tuto = Obj("PanelTuto", p, 0, -1500);
+		GameObject tuto = Popup("PanelTuto", p, pause, "ShowTuto", out pause.modeleNinepatchTuto);
 		pause.panelTuto = tuto;
-		TweenPosition tutoMove = Move(tuto, new Vector3(0, -1500, 0), Vector3.zero, 0.4f);
-		OnFinished(tutoMove, pause, "ShowTuto");
 		TutoPanel tutoPanel = tuto.AddComponent<TutoPanel>();
 		tutoPanel.s_pausePanel = pause;
-		GameObject tutoPatch = Obj("NinepatchTuto", tuto.transform);
-		TweenScale tutoPatchScale = Tween<TweenScale>(tutoPatch, 0.3f);
-		tutoPatchScale.from = new Vector3(1f, 0.11f, 1f);
-		tutoPatchScale.to = Vector3.one;
-		pause.modeleNinepatchTuto = tutoPatch.transform;
 		tutoPanel.lbl_tutoTitle = Label(Obj("TutoTitle", tuto.transform, 0, 200));
 		tutoPanel.lbl_tutoTexte = Label(Obj("TutoText", tuto.transform, 0, 0));
 		tutoPanel.spr_tuto = Sprite(Obj("TutoSprite", tuto.transform, 0, 100), "");
@@ -389,17 +382,10 @@ static class GameScene
 		tutoPanel.str_AR_HammerTitle = new TranslatedString("tuto_hammer_title");
 
 		// The rewarded-video offer: BTN_Yes / BTN_No under Buttons, two levels below the popup.
-		GameObject ads = Obj("PanelUnityAds", p, 0, -1500);
+		GameObject ads = Popup("PanelUnityAds", p, pause, "ShowUnityAds", out pause.modeleNinepatchUnityAds);
 		pause.panelUnityAds = ads;
-		TweenPosition adsMove = Move(ads, new Vector3(0, -1500, 0), Vector3.zero, 0.4f);
-		OnFinished(adsMove, pause, "ShowUnityAds");
 		PopupUnityAds popup = ads.AddComponent<PopupUnityAds>();
 		popup.s_pausePanel = pause;
-		GameObject adsPatch = Obj("NinepatchUnityAds", ads.transform);
-		TweenScale adsPatchScale = Tween<TweenScale>(adsPatch, 0.3f);
-		adsPatchScale.from = new Vector3(1f, 0.11f, 1f);
-		adsPatchScale.to = Vector3.one;
-		pause.modeleNinepatchUnityAds = adsPatch.transform;
 		Fade(Obj("AdsText", ads.transform, 0, 100), 0f, 1f, 0.3f).gameObject.AddComponent<UILabel>().text = "Watch a video for a second chance?";
 		GameObject buttons = Obj("Buttons", ads.transform, 0, -150);
 		popup.btn_Yes = AdsButton("BTN_Yes", buttons.transform, -120);
@@ -407,6 +393,20 @@ static class GameScene
 
 		panelDialog = Obj("RateDialog", p, 0, 0, false);
 		return pause;
+	}
+
+	// A popup that slides up from below the screen, then opens its nine-patch frame; PausePanel shows its content
+	// once the slide ends.
+	static GameObject Popup(string name, Transform parent, PausePanel pause, string onArrival, out Transform ninepatch)
+	{
+		GameObject go = Obj(name, parent, 0, -1500);
+		OnFinished(Move(go, new Vector3(0, -1500, 0), Vector3.zero, 0.4f), pause, onArrival);
+		GameObject frame = Obj(name.Replace("Panel", "Ninepatch"), go.transform);
+		TweenScale open = Tween<TweenScale>(frame, 0.3f);
+		open.from = new Vector3(1f, 0.11f, 1f);
+		open.to = Vector3.one;
+		ninepatch = frame.transform;
+		return go;
 	}
 
 	static TweenScale AdsButton(string name, Transform parent, float x)
