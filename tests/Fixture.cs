@@ -63,8 +63,8 @@ public abstract class GameTest : IDisposable
 		return true;
 	}
 
-	// Plays the way from the home screen into a level: mode, then the level button of the chapter shown.
-	protected void OpenLevel(string mode, int level)
+	// Plays the way from the home screen to a mode's level select, on a later launch.
+	protected void OpenLevelSelect(string mode)
 	{
 		Wait(4);
 		SaveVar.Instance.prefFirstLaunch.val = false;
@@ -72,6 +72,12 @@ public abstract class GameTest : IDisposable
 		Wait(0.5f);
 		Tap(mode);
 		Wait(0.5f);
+	}
+
+	// Then the level button of the chapter shown.
+	protected void OpenLevel(string mode, int level)
+	{
+		OpenLevelSelect(mode);
 		Tap("Level-" + level.ToString("D2"));
 		Wait(2);
 	}

@@ -81,13 +81,15 @@ namespace AndroidPlugin
 			m.frame = frame;
 			m.name = name;
 			m.call = call;
-			queue.Enqueue(m);
 			if (runner == null)
 			{
+				// a new start of the game: what the plugin sent the one before is gone with it
+				queue.Clear();
 				GameObject go = new GameObject("AndroidPluginMessages");
 				DontDestroyOnLoad(go);
 				runner = go.AddComponent<PluginMessages>();
 			}
+			queue.Enqueue(m);
 		}
 
 		void Update()

@@ -42,6 +42,8 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects)
 				go.destroyed = true;
+			foreach (Component c in components)
+				c.destroyed = true;
 			objects.Clear();
 			components.Clear();
 			delayedDestroys.Clear();
