@@ -129,35 +129,13 @@ namespace AndroidPlugin
 		public static PlayGamesAccount Load()
 		{
 			string path = Plugin.localFile;
-			if (File.Exists(path))
-			{
-				try
-				{
-					PlayGamesAccount account = JsonSerializer.Deserialize<PlayGamesAccount>(File.ReadAllText(path));
-					if (account != null)
-					{
-						if (account.states == null) account.states = new Dictionary<string, string>();
-						if (account.achievements == null) account.achievements = new List<string>();
-						if (account.leaderboards == null) account.leaderboards = new Dictionary<string, long>();
-						return account;
-					}
-				}
-				catch (Exception e)
-				{
-					Debug.LogWarning("[playgames] unreadable " + path + ": " + e.Message);
-				}
-			}
-			return new PlayGamesAccount();
+			return File.Exists(path) ? JsonSerializer.Deserialize<PlayGamesAccount>(File.ReadAllText(path)) : new PlayGamesAccount();
 		}
 
 		public void Save()
 		{
 			string path = Plugin.localFile;
-			string dir = Path.GetDirectoryName(Path.GetFullPath(path));
-			if (!string.IsNullOrEmpty(dir))
-			{
-				Directory.CreateDirectory(dir);
-			}
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 			File.WriteAllText(path, JsonSerializer.Serialize(this, new JsonSerializerOptions { WriteIndented = true }));
 		}
 
@@ -349,11 +327,6 @@ namespace AndroidPlugin
 		public static void showBanner(int position)
 		{
 			Plugin.record("showBanner " + position);
-			if (position < 0 || position >= banners.Length)
-			{
-				Debug.LogWarning("[zalrivia] no banner position " + position);
-				return;
-			}
 			if (!banners[position])
 			{
 				banners[position] = true;
@@ -364,11 +337,6 @@ namespace AndroidPlugin
 		public static void hideBanner(int position)
 		{
 			Plugin.record("hideBanner " + position);
-			if (position < 0 || position >= banners.Length)
-			{
-				Debug.LogWarning("[zalrivia] no banner position " + position);
-				return;
-			}
 			if (banners[position])
 			{
 				banners[position] = false;

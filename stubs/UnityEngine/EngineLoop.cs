@@ -206,8 +206,6 @@ namespace UnityEngine
 		{
 			if (co.waitingFor is WaitForSeconds)
 				return Time.time + 1e-4f >= co.resumeAt;
-			if (co.waitingFor is Coroutine)
-				return ((Coroutine)co.waitingFor).done;
 			return true;
 		}
 

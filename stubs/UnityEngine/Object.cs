@@ -321,8 +321,6 @@ namespace UnityEngine
 				c.done = true;
 			coroutines.Clear();
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -411,9 +409,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Transform Find(string childName)
 		{

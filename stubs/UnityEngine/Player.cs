@@ -40,10 +40,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		UpArrow, DownArrow, RightArrow, LeftArrow
+		None, Escape, Space, Keypad5
 	}
 
 	public static class Input
@@ -219,20 +216,10 @@ namespace UnityEngine
 			dirty = true;
 		}
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { dirty |= Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); dirty = true; }
-
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			JsonElement e;
 			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetInt32() : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "")
@@ -242,7 +229,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 
 		// Writes the file; the frame loop calls it at the end of every frame, as the device keeps prefs on quit.

@@ -10,8 +10,6 @@ public class SoundEventManager : MonoBehaviour
 
     private AudioSource effects;
     private Dictionary<string, AudioSource> loops = new Dictionary<string, AudioSource>();
-    // Bumped by every PlayLoop/StopLoop of a clip: a delayed start or a fade of an older call gives up.
-    private Dictionary<string, int> loopVersions = new Dictionary<string, int>();
 
     void Awake()
     {
@@ -55,95 +53,40 @@ public class SoundEventManager : MonoBehaviour
     // Plays the clip in a loop after delay, its volume rising from 0 over fade seconds (fade <= 0: at once).
     public void PlayLoop(RefAudioClip clip, float delay, float fade)
     {
-        if (clip == null || clip.clip == null)
+        if (clip != null && clip.clip != null)
         {
-            return;
+            StartCoroutine(StartLoop(clip, delay, fade));
         }
-        int version = NextVersion(clip);
+    }
+
+    IEnumerator StartLoop(RefAudioClip clip, float delay, float fade)
+    {
         if (delay > 0f)
         {
-            StartCoroutine(StartLoopAfter(clip, version, delay, fade));
+            yield return new WaitForSeconds(delay);
         }
-        else
+        AudioSource source;
+        if (!loops.TryGetValue(clip.name, out source))
         {
-            StartLoop(clip, version, fade);
+            source = gameObject.AddComponent<AudioSource>();
+            loops[clip.name] = source;
         }
-    }
-
-    IEnumerator StartLoopAfter(RefAudioClip clip, int version, float delay, float fade)
-    {
-        yield return new WaitForSeconds(delay);
-        if (loopVersions[Key(clip)] == version)
-        {
-            StartLoop(clip, version, fade);
-        }
-    }
-
-    void StartLoop(RefAudioClip clip, int version, float fade)
-    {
-        AudioSource source = LoopSource(clip);
+        source.clip = clip.clip;
+        source.loop = true;
         if (!source.isPlaying)
         {
-            source.clip = clip.clip;
-            source.loop = true;
-            source.volume = fade > 0f ? 0f : 1f;
             source.Play();
         }
-        if (fade > 0f)
-        {
-            StartCoroutine(Fade(clip, source, version, 1f, fade));
-        }
-        else
-        {
-            source.volume = 1f;
-        }
+        yield return Fade(source, 0f, 1f, fade);
     }
 
     // Fades the loop out over fade seconds, then stops it (fade <= 0: stops it now).
     public void StopLoop(RefAudioClip clip, float fade)
     {
-        if (clip == null)
-        {
-            return;
-        }
-        int version = NextVersion(clip);
         AudioSource source;
-        if (!loops.TryGetValue(Key(clip), out source) || !source.isPlaying)
+        if (clip != null && loops.TryGetValue(clip.name, out source) && source.isPlaying)
         {
-            return;
-        }
-        if (fade > 0f)
-        {
-            StartCoroutine(Fade(clip, source, version, 0f, fade));
-        }
-        else
-        {
-            source.Stop();
-        }
-    }
-
-    // Moves the volume to target over fade seconds (in unscaled time: the pause does not hold it), then
-    // stops the loop if the target is 0. A later PlayLoop/StopLoop of the clip ends it.
-    IEnumerator Fade(RefAudioClip clip, AudioSource source, int version, float target, float fade)
-    {
-        float start = source.volume;
-        for (float t = 0f; t < fade; t += Time.unscaledDeltaTime)
-        {
-            if (loopVersions[Key(clip)] != version)
-            {
-                yield break;
-            }
-            source.volume = Mathf.Lerp(start, target, t / fade);
-            yield return null;
-        }
-        if (loopVersions[Key(clip)] != version)
-        {
-            yield break;
-        }
-        source.volume = target;
-        if (target <= 0f)
-        {
-            source.Stop();
+            StartCoroutine(Fade(source, source.volume, 0f, fade));
         }
     }
 
@@ -152,29 +95,19 @@ public class SoundEventManager : MonoBehaviour
         StopLoop(clip, 0f);
     }
 
-    int NextVersion(RefAudioClip clip)
+    // Moves the volume from start to target over fade seconds, in unscaled time (the pause does not hold it);
+    // a loop faded to 0 stops.
+    IEnumerator Fade(AudioSource source, float start, float target, float fade)
     {
-        int version;
-        loopVersions.TryGetValue(Key(clip), out version);
-        version++;
-        loopVersions[Key(clip)] = version;
-        return version;
-    }
-
-    // Loops are told apart by the clip's name.
-    static string Key(RefAudioClip clip)
-    {
-        return clip.name != null ? clip.name : "";
-    }
-
-    AudioSource LoopSource(RefAudioClip clip)
-    {
-        AudioSource source;
-        if (!loops.TryGetValue(Key(clip), out source))
+        for (float t = 0f; t < fade; t += Time.unscaledDeltaTime)
         {
-            source = gameObject.AddComponent<AudioSource>();
-            loops[Key(clip)] = source;
+            source.volume = Mathf.Lerp(start, target, t / fade);
+            yield return null;
         }
-        return source;
+        source.volume = target;
+        if (target <= 0f)
+        {
+            source.Stop();
+        }
     }
 }
