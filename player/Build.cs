@@ -108,5 +108,13 @@ static class Build
 		return go.AddComponent<ParticleSystem>();
 	}
 
+	// The rate dialog asset on a manager: its dialog object and the game's store page.
+	public static void RateDialog(GameObject manager, GameObject dialog)
+	{
+		DialogBoxDemoControlScript rate = manager.AddComponent<DialogBoxDemoControlScript>();
+		rate.dialog = dialog;
+		rate.storeURL = "http://play.google.com/store/apps/details?id=com.renrivan.game.Plumber2";
+	}
+
 	public static RefAudioClip Sound(string name) { return new RefAudioClip(name); }
 }

@@ -131,7 +131,7 @@ static class GameScene
 		// The GameManager object, last: its LevelGenerator builds the level in Awake.
 		GameObject managerObject = Obj("GameManager", null);
 		GameManager manager = managerObject.AddComponent<GameManager>();
-		managerObject.AddComponent<DialogBoxDemoControlScript>();
+		RateDialog(managerObject, panelDialog);
 		manager.t_PipesHolder = level.transform;
 		manager.s_leftGauge = left;
 		manager.s_rightGauge = right;
@@ -148,6 +148,7 @@ static class GameScene
 		manager.s_creatures = creatures;
 		manager.arcade_maxBlockedPipes = 3;
 		manager.arcade_maxBonus = 2;
+		manager.coefMultiplocator_score = manager.currentCoefMultiplicator = 1;
 		manager.bonus = new[] { "SPR_bonus_x2_60", "SPR_bonus_timer_60", "SPR_bonus_hammer_60" };
 		manager.label_Score = scoreLabel;
 		manager.bonusType = bonusLabel;

@@ -91,7 +91,7 @@ static class MenuScene
 		GameObject dialog = Obj("RateDialog", ui, 0, 0, false);
 
 		GameObject managerObject = Obj("HomeManager", null);
-		managerObject.AddComponent<DialogBoxDemoControlScript>();
+		RateDialog(managerObject, dialog);
 		HomeManager manager = managerObject.AddComponent<HomeManager>();
 		manager.panelHome = home;
 		manager.panelModes = modes;
@@ -225,7 +225,8 @@ static class MenuScene
 			Sprite(go, "BTN_cheat");
 			CheatButtons cheat = go.AddComponent<CheatButtons>();
 			cheat.type = cheats[i];
-			cheat.checker = Sprite(Obj("Checker", go.transform), "checkbox_on");
+			if (cheats[i] == CheatButtons.EnumButtonType.CheatMode)
+				cheat.checker = Sprite(Obj("Checker", go.transform), "checkbox_on");
 		}
 		Button(Click.EnumButtonType.Menu_Back, levels.transform, -300, -550);
 	}

@@ -143,7 +143,7 @@ public class MenuJobsTests : GameTest
 		Assert.False(Find("Level-22").transform.Find("Lock").gameObject.activeSelf);
 	}
 
-	// Job 12: the tenth game opens the rate dialog, unless the player said never.
+	// Job 12: the tenth game opens the rate dialog; once the player says never, no game asks again.
 	[Fact]
 	public void TheTenthGameAsksForARating()
 	{
@@ -153,9 +153,10 @@ public class MenuJobsTests : GameTest
 		Wait(1);
 		Assert.Equal(shown + 1, DialogBoxDemoControlScript.shownTotal);
 		Assert.True(Shown("RateDialog"));
+		Tap("RateNever");
+		Assert.False(Shown("RateDialog"));
 
 		SaveVar.Instance.prefNumberGame.val = 19;
-		SaveVar.Instance.neverAsk.val = true;
 		Restart();
 		Wait(1);
 		Assert.Equal(shown + 1, DialogBoxDemoControlScript.shownTotal);
@@ -182,6 +183,17 @@ public class MenuJobsTests : GameTest
 			for (int level = 2; level <= 20; level++)
 				Assert.Equal("TFFFF", SaveVar.Instance.prefLevelsStats[level]);
 			Assert.True(Find("Level-20").transform.Find("Lock").gameObject.activeSelf);
+
+			// the extra chapter, levels 2101..2120, shows its marks at once too
+			for (int chapter = 1; chapter < 6; chapter++)
+			{
+				Tap("R_arrow");
+				Wait(1);
+			}
+			Tap("CompleteLvlN");
+			Assert.Equal("FTTTT", SaveVar.Instance.prefLevelsStats[2120]);
+			Assert.Equal("SPR_ui_level_icon_04", Find("Level-120").GetComponent<UISprite>().spriteName);
+			Assert.False(Find("Level-120").transform.Find("Lock").gameObject.activeSelf);
 		}
 		finally
 		{

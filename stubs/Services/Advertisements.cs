@@ -1,6 +1,7 @@
 // Stands in for Unity Ads (namespace UnityEngine.Advertisements): the ad service that offers the rewarded video.
 // No video is ever ready, unless a test's own call to Advertisement.MakeVideoReady(outcome) readies one and
-// says how it will end; Show plays that one video (prints it) and hands its outcome to ShowOptions.resultCallback.
+// says how it will end, or the setting PLUMBER_AD_VIDEO (Finished, Skipped or Failed) readies one each time
+// the game asks, ending so; Show plays the video (prints it) and hands its outcome to ShowOptions.resultCallback.
 using System;
 using System.Collections.Generic;
 
@@ -38,13 +39,13 @@ namespace UnityEngine.Advertisements
 
 		public static bool isReady(string zoneId = null)
 		{
-			return videoReady;
+			return videoReady || VideoFromSetting(out _);
 		}
 
 		public static void Show(string zoneId = null, ShowOptions options = null)
 		{
 			ShowResult result;
-			if (videoReady)
+			if (videoReady || VideoFromSetting(out videoOutcome))
 			{
 				videoReady = false;
 				result = videoOutcome;
@@ -60,6 +61,11 @@ namespace UnityEngine.Advertisements
 			{
 				options.resultCallback(result);
 			}
+		}
+
+		static bool VideoFromSetting(out ShowResult outcome)
+		{
+			return Enum.TryParse(Environment.GetEnvironmentVariable("PLUMBER_AD_VIDEO"), out outcome);
 		}
 
 		// For tests only: one video becomes ready; shown, it ends with outcome.

@@ -312,8 +312,8 @@ namespace AndroidPlugin
 		// Banner positions 0..2: true while that banner is shown.
 		public static readonly bool[] banners = new bool[3];
 
-		// The app the publisher's server promotes today: null, none (whoever wants one sets its key).
-		public static string appOfTheDay;
+		// The app the publisher's server promotes today: the key in the setting PLUMBER_APP_OF_THE_DAY, else none.
+		public static string appOfTheDay = Environment.GetEnvironmentVariable("PLUMBER_APP_OF_THE_DAY");
 
 		// The last share sheet: text, subject, title, url (null before any share).
 		public static string[] lastShare;
@@ -349,7 +349,7 @@ namespace AndroidPlugin
 		{
 			Plugin.record("showAppOfTheDay");
 			string key = appOfTheDay;
-			if (key == null)
+			if (string.IsNullOrEmpty(key))
 			{
 				Debug.Log("[zalrivia] no app of the day");
 				return;

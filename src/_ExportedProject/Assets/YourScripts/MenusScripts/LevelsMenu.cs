@@ -40,7 +40,7 @@ public class LevelsMenu : MonoBehaviour
             }
             else
             {
-                levelIndex = level - 1 + 2000;
+                levelIndex = level - 1 - 2000;
             }
         }
         else if (difficulty == "H")
@@ -51,7 +51,7 @@ public class LevelsMenu : MonoBehaviour
             }
             else
             {
-                levelIndex = level - 1 - SaveVar.Instance.ChaptersPerMode * 20 + 4001;
+                levelIndex = level - 1 - SaveVar.Instance.ChaptersPerMode * 20 - 4000;
             }
         }
         Debug.Log("reload level " + (levelIndex % 20 + 1) + " from chapter " + (levelIndex / 20 + 1));
