@@ -9,13 +9,11 @@ public class DialogBoxDemoControlScript : MonoBehaviour
 	public GameObject dialog;
 	public string storeURL;
 
-	// How many times this dialog was shown, and all dialogs together.
-	public int timesShown;
+	// How many times a rate dialog was shown.
 	public static int shownTotal;
 
 	public void show()
 	{
-		timesShown++;
 		shownTotal++;
 		foreach (string answer in new[] { "RateYes", "RateLater", "RateNever" })
 		{
