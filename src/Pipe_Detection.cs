@@ -106,7 +106,7 @@ public class Pipe_Detection : MonoBehaviour {
 	public void MajAngle(){
 		i_pipeRota = (int)transform.eulerAngles.z;
 		if(i_pipeRota%10 == 9){
-			i_pipeRota ++;
+			i_pipeRota = (i_pipeRota + 1) % 360;
 		}
 		if (!b_isBlocked) {
 			switch (i_pipeRota) {

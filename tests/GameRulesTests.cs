@@ -131,4 +131,22 @@ public class GameRulesTests : GameTest
 		Assert.Equal(points * multiplier, GameManager.Instance.score);
 		Assert.Equal("Score : " + points * multiplier, Text("Score"));
 	}
+
+	// Each arcade turn ends its fall once: the tutorial of that turn opens once, with one popup sound.
+	[Fact]
+	public void EachArcadeTurnOpensItsTutorialOnce()
+	{
+		SaveVar.Instance.prefTuto.val = "FFFT";
+		ArcadePath.Open();
+		foreach (string title in new[] { "Score x2", "Extra time" })
+		{
+			AudioSource.played.Clear();
+			Assert.True(ArcadePath.Join());
+			Wait(6);
+			Assert.Equal(title, Text("TutoTitle"));
+			Assert.Single(AudioSource.played, "sfx_showPopup");
+			Tap("Tuto_btnOK");
+			Wait(2);
+		}
+	}
 }

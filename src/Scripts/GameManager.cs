@@ -1420,7 +1420,7 @@ public class GameManager : MonoBehaviour {
 
 			}
 		}
-		s_lastPipe.TP_pipe.onFinished.Add(new EventDelegate(this, "EndMoving"));
+		EventDelegate.Add(s_lastPipe.TP_pipe.onFinished, new EventDelegate(this, "EndMoving"));
 		
 		end_NumberPipe = end_NumberPipeInstant = 0;
 		coefMultiplocator_score = 1;

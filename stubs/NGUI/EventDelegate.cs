@@ -1,6 +1,7 @@
 // Stand-in for NGUI's EventDelegate: a call to a method, by name and without arguments, on a MonoBehaviour
 // (NGUI's inspector-set callbacks, e.g. a tween's onFinished).
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
@@ -17,6 +18,12 @@ public class EventDelegate
 	{
 		mTarget = target;
 		mMethodName = methodName;
+	}
+
+	// As NGUI: adds the delegate to the list unless the same one is there already.
+	public static void Add(List<EventDelegate> list, EventDelegate ev)
+	{
+		if (list != null && ev != null && !list.Contains(ev)) list.Add(ev);
 	}
 
 	// Calls the method (any visibility, no arguments) on the target. Like NGUI, nothing happens when the

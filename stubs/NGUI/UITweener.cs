@@ -143,7 +143,7 @@ public abstract class UITweener : MonoBehaviour
 
 		for (int i = 0; i < finished.Count; i++)
 		{
-			if (finished[i] != null && !onFinished.Contains(finished[i])) onFinished.Add(finished[i]);
+			EventDelegate.Add(onFinished, finished[i]);
 		}
 	}
 
