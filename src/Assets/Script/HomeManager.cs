@@ -455,22 +455,22 @@ public class HomeManager : MonoBehaviour
         }
     }
 
-    public void LockMessage(Vector3 targetPosition)
+    public void ShowResetTutoMessage(Vector3 targetPosition)
     {
         if (resetTutoMessage.transform.localScale != Vector3.zero)
         {
-            StopCoroutine("Kill_LockMessage");
+            StopCoroutine("Kill_ResetTutoMessage");
             killBubble.transform.position = resetTutoMessage.transform.position;
             killBubble.Play();
         }
         resetTutoMessage.ResetToBeginning();
         resetTutoMessage.PlayForward();
-        StartCoroutine("Kill_LockMessage", 2);
+        StartCoroutine("Kill_ResetTutoMessage", 2);
     }
 
-    public void InstantKill_LockMessage()
+    public void InstantKill_ResetTutoMessage()
     {
-        StopCoroutine("Kill_LockMessage");
+        StopCoroutine("Kill_ResetTutoMessage");
 
         resetTutoMessage.enabled = false;
         resetTutoMessage.ResetToBeginning();
@@ -478,7 +478,7 @@ public class HomeManager : MonoBehaviour
         killBubble.Play();
     }
 
-    IEnumerator Kill_LockMessage(float delay)
+    IEnumerator Kill_ResetTutoMessage(float delay)
     {
         yield return new WaitForSeconds(delay);
 

@@ -244,7 +244,7 @@ public class Click : MonoBehaviour {
 				if (SaveVar.Instance.prefSounds.val)
 					SoundEventManager.I.Play(HomeManager.Instance.refClick, 0f);
 				SaveVar.Instance.prefTuto.val = SaveVar.Instance.prefTuto.defaultValue;
-				HomeManager.Instance.LockMessage(transform.position);
+				HomeManager.Instance.ShowResetTutoMessage(transform.position);
 				PluginScript.Instance.track("home/settings/resettuto");
 			}
 			break;
@@ -297,7 +297,7 @@ public class Click : MonoBehaviour {
 			}
 			break;
 		case EnumButtonType.Home_ButtonResetTutoMessage:
-			HomeManager.Instance.InstantKill_LockMessage();
+			HomeManager.Instance.InstantKill_ResetTutoMessage();
 			break;
 		case EnumButtonType.Tuto_btnOK:
 			if (!GetComponent<TweenScale>().enabled && !GameManager.Instance.b_isPause) {

@@ -279,18 +279,18 @@ public class LevelsMenu : MonoBehaviour
     {
         if (this.lockMessage.transform.localScale != Vector3.zero)
         {
-            base.StopCoroutine("Kill_LockMessage");
+            StopCoroutine("Kill_LockMessage");
             this.killBubble.transform.position = this.lockMessage.transform.position;
             this.killBubble.Play();
         }
         this.lockMessage.ResetToBeginning();
         this.lockMessage.PlayForward();
-        base.StartCoroutine("Kill_LockMessage", 3);
+        StartCoroutine("Kill_LockMessage", 3);
     }
 
     public void InstantKill_LockMessage()
     {
-        base.StopCoroutine("Kill_LockMessage");
+        StopCoroutine("Kill_LockMessage");
         this.lockMessage.enabled = false;
         this.lockMessage.ResetToBeginning();
         this.killBubble.transform.position = this.lockMessage.transform.position;
