@@ -32,18 +32,17 @@ static class Build
 		return label;
 	}
 
-	public static T Tween<T>(GameObject go, float duration, float delay = 0f, bool enabled = false) where T : UITweener, new()
+	public static T Tween<T>(GameObject go, float duration, bool enabled = false) where T : UITweener, new()
 	{
 		T tween = go.AddComponent<T>();
 		tween.duration = duration;
-		tween.delay = delay;
 		tween.enabled = enabled;
 		return tween;
 	}
 
 	public static TweenPosition Move(GameObject go, Vector3 from, Vector3 to, float duration, bool enabled = false)
 	{
-		TweenPosition tween = Tween<TweenPosition>(go, duration, 0f, enabled);
+		TweenPosition tween = Tween<TweenPosition>(go, duration, enabled);
 		tween.from = from;
 		tween.to = to;
 		return tween;
@@ -51,7 +50,7 @@ static class Build
 
 	public static TweenScale Grow(GameObject go, float duration = 0.3f, bool enabled = false)
 	{
-		TweenScale tween = Tween<TweenScale>(go, duration, 0f, enabled);
+		TweenScale tween = Tween<TweenScale>(go, duration, enabled);
 		tween.from = Vector3.zero;
 		tween.to = Vector3.one;
 		return tween;
@@ -59,7 +58,7 @@ static class Build
 
 	public static TweenAlpha Fade(GameObject go, float from, float to, float duration = 0.3f, bool enabled = false)
 	{
-		TweenAlpha tween = Tween<TweenAlpha>(go, duration, 0f, enabled);
+		TweenAlpha tween = Tween<TweenAlpha>(go, duration, enabled);
 		tween.from = from;
 		tween.to = to;
 		return tween;
@@ -79,7 +78,7 @@ static class Build
 		return go;
 	}
 
-	// A button named after its Click type, with its sprite, its appear tween and the hover scale.
+	// A button named after its Click type, with its sprite, its appear tween and the press scale.
 	public static GameObject Button(Click.EnumButtonType type, Transform parent, float x = 0, float y = 0)
 	{
 		GameObject go = Obj(type.ToString(), parent, x, y);

@@ -284,52 +284,51 @@ static class GameScene
 		GameObject pauseCamera = Obj("PauseCamera", root);
 		Camera(pauseCamera, false);
 		PausePanel pause = pauseCamera.AddComponent<PausePanel>();
-		Transform p = pauseCamera.transform;
+		Transform ui = pauseCamera.transform;
 
-		GameObject loading = Obj("BGLoading", p);
+		GameObject loading = Obj("BGLoading", ui);
 		loading.AddComponent<UIPanel>().alpha = 1f;
 		pause.BGloading = Fade(loading, 1f, 0f, 0.5f, true);
 
-		GameObject panelPause = Obj("PanelPause", p);
+		GameObject panelPause = Obj("PanelPause", ui);
 		pause.panelPause = panelPause;
-		Transform pp = panelPause.transform;
-		GameObject background = Obj("Background", pp);
+		Transform panel = panelPause.transform;
+		GameObject background = Obj("Background", panel);
 		background.AddComponent<UITexture>().alpha = 0f;
 		pause.background = Fade(background, 0f, 0.8f, 0.3f);
 		OnFinished(pause.background, pause, "DisablePausePanel");
-		pause.tp_panel = Obj("Panel", pp).transform;
-		GameObject splash = Obj("Splash", pp, 0, 300);
-		TweenScale splashTween = Grow(splash, 0.3f);
-		pause.splash = splashTween;
+		pause.tp_panel = Obj("Panel", panel).transform;
+		GameObject splash = Obj("Splash", panel, 0, 300);
+		pause.splash = Grow(splash, 0.3f);
 		pause.go_GoodJob = Obj("GoodJob", splash.transform);
 		pause.UIL_endMessage = Label(Obj("EndMessage", pause.go_GoodJob.transform));
 		pause.go_Pause = Obj("Pause", splash.transform);
 		pause.sprite_pause = Sprite(Obj("PauseSprite", pause.go_Pause.transform), "SPR_pause");
 		pause.LBL_pause = Label(Obj("LabelPause", pause.go_Pause.transform));
 
-		pause.pipe_creatures = Obj("PipeCreatures", pp, 0, -400);
+		pause.pipe_creatures = Obj("PipeCreatures", panel, 0, -400);
 		pause.pipeCreatures = Move(pause.pipe_creatures, new Vector3(0, -400, 0), new Vector3(0, 70.5f, 0), 0.4f);
-		GameObject[] wins = new GameObject[4];
+		GameObject[] creatureIcons = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 		{
-			wins[i] = Obj("Creature_" + i, pause.pipe_creatures.transform, -150 + i * 100, 0);
-			Sprite(wins[i], "SPR_ui_beast_" + i);
-			Grow(wins[i], 0.4f);
-			Fade(wins[i], 0f, 1f, 0.4f);
+			creatureIcons[i] = Obj("Creature_" + i, pause.pipe_creatures.transform, -150 + i * 100, 0);
+			Sprite(creatureIcons[i], "SPR_ui_beast_" + i);
+			Grow(creatureIcons[i], 0.4f);
+			Fade(creatureIcons[i], 0f, 1f, 0.4f);
 		}
-		pause.creature_0 = wins[0]; pause.creature_1 = wins[1]; pause.creature_2 = wins[2]; pause.creature_3 = wins[3];
-		pause.pipe_score = Obj("PipeScore", pp, 0, -400);
-		pause.pipeScore = Move(pause.pipe_score, new Vector3(0, -400, 0), new Vector3(0, 0, 0), 0.4f);
+		pause.creature_0 = creatureIcons[0]; pause.creature_1 = creatureIcons[1]; pause.creature_2 = creatureIcons[2]; pause.creature_3 = creatureIcons[3];
+		pause.pipe_score = Obj("PipeScore", panel, 0, -400);
+		pause.pipeScore = Move(pause.pipe_score, new Vector3(0, -400, 0), Vector3.zero, 0.4f);
 		pause.UIL_score = Label(Obj("EndScore", pause.pipe_score.transform, 0, 40));
 		pause.UIL_highScore = Label(Obj("EndHighScore", pause.pipe_score.transform, 0, -40));
-		GameObject pipePause = Obj("PipePause", pp, 0, 700);
+		GameObject pipePause = Obj("PipePause", panel, 0, 700);
 		pause.pipePause = Move(pipePause, new Vector3(0, 700, 0), Vector3.zero, 0.4f);
 		pause.lbl_level = Label(Obj("LabelLevel", pipePause.transform));
 		pause.lbl_highScore = Label(Obj("LabelHighScore", pipePause.transform));
 
-		GameObject home = Button(Click.EnumButtonType.IGPause_Home, pp, -200, -300);
-		GameObject replay = Button(Click.EnumButtonType.IGPause_Replay, pp, 0, -300);
-		GameObject next = Button(Click.EnumButtonType.IGPause_NextLevel, pp, 200, -300);
+		GameObject home = Button(Click.EnumButtonType.IGPause_Home, panel, -200, -300);
+		GameObject replay = Button(Click.EnumButtonType.IGPause_Replay, panel, 0, -300);
+		GameObject next = Button(Click.EnumButtonType.IGPause_NextLevel, panel, 200, -300);
 		pause.button_home = home.transform;
 		pause.button_replay = replay.transform;
 		pause.button_next = next.transform;
@@ -337,13 +336,13 @@ static class GameScene
 		pause.BTNreplay = replay.GetComponent<TweenScale>();
 		pause.BTNnext = next.GetComponent<TweenScale>();
 		pause.BTN_spriteNext = Sprite(Obj("NextIcon", next.transform), "ICN_next");
-		pause.BTN_settings = Button(Click.EnumButtonType.IGPause_Settings, pp, 300, 600);
-		pause.BTN_back = Button(Click.EnumButtonType.IGPause_Back, pp, -300, 600);
-		GameObject sound = Button(Click.EnumButtonType.Settings_Sound, pp, 0, -500);
+		pause.BTN_settings = Button(Click.EnumButtonType.IGPause_Settings, panel, 300, 600);
+		pause.BTN_back = Button(Click.EnumButtonType.IGPause_Back, panel, -300, 600);
+		GameObject sound = Button(Click.EnumButtonType.Settings_Sound, panel, 0, -500);
 		pause.checkBoxSound = sound.GetComponent<TweenScale>();
 		pause.icon_sound = Sprite(Obj("SoundIcon", sound.transform), "ICN_sound");
-		pause.soundLabel = Grow(Obj("SoundLabel", pp, 0, -560), 0.3f);
-		pause.panelSettings = Obj("PanelSettings", pp, 0, 0, false);
+		pause.soundLabel = Grow(Obj("SoundLabel", panel, 0, -560), 0.3f);
+		pause.panelSettings = Obj("PanelSettings", panel, 0, 0, false);
 		pause.ts_goodJob = new TranslatedString("good_job");
 		pause.ts_gameOver = new TranslatedString("game_over");
 		pause.ts_timeUp = new TranslatedString("times_up");
@@ -356,7 +355,7 @@ static class GameScene
 				field.SetValue(pause, Sound(field.Name));
 
 		// The tutorial popup slides in while the game is paused (Time.timeScale 0).
-		GameObject tuto = Popup("PanelTuto", p, pause, "ShowTuto", out pause.modeleNinepatchTuto);
+		GameObject tuto = Popup("PanelTuto", ui, pause, "ShowTuto", out pause.modeleNinepatchTuto);
 		pause.panelTuto = tuto;
 		TutoPanel tutoPanel = tuto.AddComponent<TutoPanel>();
 		tutoPanel.s_pausePanel = pause;
@@ -367,8 +366,8 @@ static class GameScene
 			Fade(faded, 0f, 1f, 0.3f);
 		GameObject ok = Button(Click.EnumButtonType.Tuto_btnOK, tuto.transform, 0, -200);
 		tutoPanel.btn_OK = ok.GetComponent<TweenScale>();
-		tutoPanel.tutoArrow = Obj("TutoArrow", p, 0, 0, false).transform;
-		tutoPanel.arrowPosition = Obj("ArrowPosition", p, 0, 600).transform;
+		tutoPanel.tutoArrow = Obj("TutoArrow", ui, 0, 0, false).transform;
+		tutoPanel.arrowPosition = Obj("ArrowPosition", ui, 0, 600).transform;
 		tutoPanel.str_CH_Creatures = new TranslatedString("tuto_creatures");
 		tutoPanel.str_CH_CreaturesTitle = new TranslatedString("tuto_creatures_title");
 		tutoPanel.str_CH_Timer = new TranslatedString("tuto_timer");
@@ -383,7 +382,7 @@ static class GameScene
 		tutoPanel.str_AR_HammerTitle = new TranslatedString("tuto_hammer_title");
 
 		// The rewarded-video offer: BTN_Yes / BTN_No under Buttons, two levels below the popup.
-		GameObject ads = Popup("PanelUnityAds", p, pause, "ShowUnityAds", out pause.modeleNinepatchUnityAds);
+		GameObject ads = Popup("PanelUnityAds", ui, pause, "ShowUnityAds", out pause.modeleNinepatchUnityAds);
 		pause.panelUnityAds = ads;
 		PopupUnityAds popup = ads.AddComponent<PopupUnityAds>();
 		popup.s_pausePanel = pause;
@@ -392,7 +391,7 @@ static class GameScene
 		popup.btn_Yes = AdsButton("BTN_Yes", buttons.transform, -120);
 		popup.btn_No = AdsButton("BTN_No", buttons.transform, 120);
 
-		panelDialog = Obj("RateDialog", p, 0, 0, false);
+		panelDialog = Obj("RateDialog", ui, 0, 0, false);
 		return pause;
 	}
 

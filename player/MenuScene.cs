@@ -29,7 +29,7 @@ static class MenuScene
 			Sprite(pipe, "pipe_home");
 			pipes[i] = Move(pipe, new Vector3(0, -700, 0), Vector3.zero, 0.5f, true);
 			GameObject button = Button(homeTypes[i], pipe.transform, 0, 120);
-			buttonMoves[i] = Move(button, new Vector3(0, 0, 0), new Vector3(0, 120, 0), 0.5f, true);
+			buttonMoves[i] = Move(button, Vector3.zero, new Vector3(0, 120, 0), 0.5f, true);
 			buttonScales[i] = button.GetComponent<TweenScale>();
 			buttonScales[i].enabled = true;
 		}
@@ -81,7 +81,7 @@ static class MenuScene
 
 		GameObject playGames = Panel("PanelPlayGames", ui);
 		GameObject connect = Button(Click.EnumButtonType.PlayGames_Connect, playGames.transform, 0, 200);
-		UILabel labelConnexion = Label(Obj("LabelConnexion", connect.transform), "");
+		UILabel labelConnexion = Label(Obj("LabelConnexion", connect.transform));
 		GameObject achievements = Button(Click.EnumButtonType.PlayGames_Achievements, playGames.transform, 0, 0);
 		GameObject leaderboards = Button(Click.EnumButtonType.PlayGames_Leaderboards, playGames.transform, 0, -200);
 		Button(Click.EnumButtonType.Menu_Back, playGames.transform, -300, -550);
@@ -130,7 +130,8 @@ static class MenuScene
 		music.AddComponent<MusicControl>().music = Sound("music_menu");
 	}
 
-	// The objects the Menu scene holds that live on in every scene (each keeps itself with DontDestroyOnLoad).
+	// The objects the Menu scene holds that live on in every scene (each keeps itself with DontDestroyOnLoad), and the
+	// local notifications.
 	static void Managers()
 	{
 		GameObject saveObject = Obj("SaveVar", null);

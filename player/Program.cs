@@ -2,7 +2,6 @@
 // from standard input: tap NAME, key NAME, wait SECONDS, pause, resume, show. End of input or Quit ends it.
 using System;
 using System.Text;
-using EnergyBarToolkit;
 using UnityEngine;
 
 public static class Program

@@ -33,6 +33,13 @@ public abstract class GameTest : IDisposable
 	protected static GameObject Find(string name) { return GameObject.Find(name); }
 	protected static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
 
+	// What the board shows, pipe by pipe: its name (row, column, start/end), sprite and angle.
+	protected static string[] Layout()
+	{
+		return LevelGenerator.Instance.l_allPipes.Select(go => go.name + " " + go.GetComponent<PipeScript>().SPR_pipe.spriteName
+			+ " " + System.Math.Round(go.GetComponentInChildren<TweenRotation>().transform.localEulerAngles.z)).ToArray();
+	}
+
 	// Turns each pipe of the level's path, tap by tap as a player would, until it opens towards the valve, the
 	// outlet and each neighbour the level joined it to.
 	protected void SolveLevel()
@@ -74,7 +81,7 @@ public abstract class GameTest : IDisposable
 		Wait(0.5f);
 	}
 
-	// Then the level button of the chapter shown.
+	// Plays the way to a mode's level select, then taps the level button of the chapter shown.
 	protected void OpenLevel(string mode, int level)
 	{
 		OpenLevelSelect(mode);

@@ -3,16 +3,10 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: the level made from its number, a pipe's links after a turn, the result saved per
+// The game's rules: the level made from its number, a pipe's links after a turn, the result saved per
 // creatures saved with the next level opened, the arcade score and its multiplier.
 public class GameRulesTests : GameTest
 {
-	static string[] Layout()
-	{
-		return LevelGenerator.Instance.l_allPipes.Select(go => go.name + " " + go.GetComponent<PipeScript>().SPR_pipe.spriteName
-			+ " " + System.Math.Round(go.GetComponentInChildren<TweenRotation>().transform.localEulerAngles.z)).ToArray();
-	}
-
 	// Column of a pipe named "[index]-row_column-pipe", 1 on the left.
 	static int Column(GameObject pipe)
 	{
@@ -124,7 +118,7 @@ public class GameRulesTests : GameTest
 			foreach (GameObject go in GameManager.Instance.l_ARCADE_allNeedToDestroy)
 				if (!watered.ContainsKey(go.GetComponent<PipeScript>()))
 					watered[go.GetComponent<PipeScript>()] = go.GetComponent<PipeScript>().points;
-			Wait(0.02f);
+			Wait(EngineLoop.FrameTime);
 		}
 		Assert.True(watered.Count >= LevelGenerator.Instance.x_pipes);
 		int points = watered.Values.Sum();

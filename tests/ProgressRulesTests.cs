@@ -1,6 +1,6 @@
 using Xunit;
 
-// The rules the level jobs rest on: how big and how scrambled a level is (SaveVar), and which levels the level
+// The level rules: how big and how scrambled a level is (SaveVar), and which levels the level
 // menu opens (Button_LevelChoice).
 public class ProgressRulesTests : GameTest
 {
@@ -81,15 +81,10 @@ public class ProgressRulesTests : GameTest
 	}
 
 	[Fact]
-	public void TheLevelAfterAnUnplayedOneStaysLocked()
+	public void TheLevelAfterAnUnwonOneStaysLocked()
 	{
 		SaveVar.Instance.prefLevelsStats[5] = "FFFFF";
-		Wait(4);
-		SaveVar.Instance.prefFirstLaunch.val = false;
-		Tap("Home_Play");
-		Wait(0.5f);
-		Tap("GameMode_Normal");
-		Wait(0.5f);
+		OpenLevelSelect("GameMode_Normal");
 		Assert.True(Find("Level-06").GetComponent<Button_LevelChoice>().isLocked);
 		Assert.Equal("TFFFF", SaveVar.Instance.prefLevelsStats[6]);
 	}

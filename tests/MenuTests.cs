@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The menu-side jobs of the plan, each played from the home screen as the player joins it.
-public class MenuJobsTests : GameTest
+// The menus, each played from the home screen as a player reaches it.
+public class MenuTests : GameTest
 {
 	static bool Shown(string name) { GameObject go = Find(name); return go != null && go.activeInHierarchy; }
 
@@ -13,7 +13,7 @@ public class MenuJobsTests : GameTest
 		return SoundEventManager.I.GetComponents<AudioSource>().FirstOrDefault(s => s.clip != null && s.clip.name == "music_menu");
 	}
 
-	// Job 1: on a later launch Play opens the modes panel; the link buttons reach the plugin and the browser.
+	// On a later launch Play opens the modes panel; the link buttons reach the plugin and the browser.
 	[Fact]
 	public void LaterPlayOpensTheModesAndTheLinksLeaveTheGame()
 	{
@@ -32,7 +32,7 @@ public class MenuJobsTests : GameTest
 		Assert.False(Shown("PanelHome"));
 	}
 
-	// Job 1: Escape on the home screen asks before quitting; No goes back home and nothing quits.
+	// Escape on the home screen asks before quitting; No goes back home and nothing quits.
 	[Fact]
 	public void EscapeOnHomeAsksToQuitAndNoGoesBack()
 	{
@@ -48,7 +48,7 @@ public class MenuJobsTests : GameTest
 		Assert.False(EngineLoop.QuitRequested);
 	}
 
-	// Job 2: the chapter's 20 levels with locks and creature marks from the saved results, the arrow to the next
+	// The chapter's 20 levels with locks and creature marks from the saved results, the arrow to the next
 	// chapter, and the lock message on a locked level.
 	[Fact]
 	public void LevelSelectShowsTheChapterFromTheSavedResults()
@@ -75,7 +75,7 @@ public class MenuJobsTests : GameTest
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 
-	// Job 7: the settings button brings all the tutorials back.
+	// The settings button brings all the tutorials back.
 	[Fact]
 	public void ResetTutorialsFromSettings()
 	{
@@ -89,7 +89,7 @@ public class MenuJobsTests : GameTest
 		Assert.True(Find("ResetTutoMessage").transform.localScale.x > 0.5f);
 	}
 
-	// Job 7: level 2 shows the creatures tutorial, which holds the game until OK; the flag is kept once shown.
+	// Level 2 shows the creatures tutorial, which holds the game until OK.
 	[Fact]
 	public void LevelTwoShowsTheCreaturesTutorialUntilOk()
 	{
@@ -106,7 +106,7 @@ public class MenuJobsTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	// Job 8: the settings checkbox switches the sound off: saved, its sprites, the menu music stops.
+	// The settings checkbox switches the sound off: saved, its sprites, the menu music stops.
 	[Fact]
 	public void SoundCheckboxSwitchesTheMusicOff()
 	{
@@ -123,7 +123,7 @@ public class MenuJobsTests : GameTest
 		Assert.False(MenuMusic().isPlaying);
 	}
 
-	// Job 9: a saved result, the sound off and the last chapter are there again when the game is reopened.
+	// A saved result, the sound off and the last chapter are there again when the game is reopened.
 	[Fact]
 	public void ProgressSurvivesARestart()
 	{
@@ -143,7 +143,7 @@ public class MenuJobsTests : GameTest
 		Assert.False(Find("Level-22").transform.Find("Lock").gameObject.activeSelf);
 	}
 
-	// Job 12: the tenth game opens the rate dialog; once the player says never, no game asks again.
+	// The tenth game opens the rate dialog; once the player says never, no game asks again.
 	[Fact]
 	public void TheTenthGameAsksForARating()
 	{
@@ -163,7 +163,7 @@ public class MenuJobsTests : GameTest
 		Assert.False(Shown("RateDialog"));
 	}
 
-	// Job 13: the cheat buttons of the level menu: cheat mode, complete the chapter, reset all.
+	// The cheat buttons of the level menu: cheat mode, complete the chapter, reset all.
 	[Fact]
 	public void CheatButtonsCompleteAndResetTheChapter()
 	{
@@ -201,7 +201,7 @@ public class MenuJobsTests : GameTest
 		}
 	}
 
-	// Job 14: going to the background schedules the seven reminders, with their texts filled in.
+	// Going to the background schedules the seven reminders, with their texts filled in.
 	[Fact]
 	public void BackgroundSchedulesTheSevenReminders()
 	{
@@ -216,7 +216,7 @@ public class MenuJobsTests : GameTest
 		Assert.All(notifications, n => Assert.DoesNotContain("%1s", n.alertBody));
 	}
 
-	// Job 15: the quit panel's "More games from" label speaks the device language.
+	// The quit panel's "More games from" label speaks the device language.
 	[Fact]
 	public void MoreGamesFromSpeaksTheDeviceLanguage()
 	{
@@ -240,7 +240,7 @@ public class MenuJobsTests : GameTest
 		}
 	}
 
-	// Job 17: the plugin's app of the day reaches the promo button.
+	// The plugin's app of the day reaches the promo button.
 	[Fact]
 	public void AppOfTheDayReachesTheButton()
 	{

@@ -4,18 +4,11 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// One test per job of the plan (3b replay/next, 4 time attack, 5 arcade, 6 pause, 16 ads, 18 animations),
-// played from the player: taps, keys, frames.
-public class GameJobsTests : GameTest
+// Replay and next level, time attack, arcade, pause, ads and animations, played from the player: taps, keys,
+// frames.
+public class InGameTests : GameTest
 {
 	static PausePanel Pause { get { return GameManager.Instance.s_pausePanel; } }
-
-	// What the board shows, pipe by pipe: its name (row, column, start/end), sprite and angle.
-	static string[] Layout()
-	{
-		return LevelGenerator.Instance.l_allPipes.Select(go => go.name + " " + go.GetComponent<PipeScript>().SPR_pipe.spriteName
-			+ " " + System.Math.Round(go.GetComponentInChildren<TweenRotation>().transform.localEulerAngles.z)).ToArray();
-	}
 
 	[Fact]
 	public void ReplayPlaysTheSameLayoutAgainAndNextPlaysTheNextLevel()
@@ -137,7 +130,7 @@ public class GameJobsTests : GameTest
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 
-	// Job 16: the banner per screen, and the rewarded video's second chance when time runs out.
+	// The banner per screen, and the rewarded video's second chance when time runs out.
 	[Fact]
 	public void BannersFollowTheScreensAndAWatchedVideoGivesASecondChance()
 	{
@@ -287,7 +280,7 @@ static class ArcadePath
 					break;
 				Assert.True(Program.Tap(step.Key.name));
 				for (int f = 0; f < 20 && !GameManager.Instance.b_isEnd; f++)
-					EngineLoop.RunSeconds(0.02f);
+					EngineLoop.RunSeconds(EngineLoop.FrameTime);
 			}
 		}
 		return GameManager.Instance.b_isEnd;
