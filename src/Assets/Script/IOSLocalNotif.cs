@@ -5,12 +5,12 @@ public class IOSLocalNotif : MonoBehaviour
     string[] contents;
 
     string app_name;
-    int[] time = new int[] { 1, 3, 7, 14, 21, 28, 35};
+    int[] days = new int[] { 1, 3, 7, 14, 21, 28, 35};
 
     void Awake()
     {
         app_name = TextManager.translate["app_name"];
-        contents = new string[time.Length];
+        contents = new string[days.Length];
         contents[0] = TextManager.translate["res_notif_1"].Replace("%1s", app_name);
         contents[1] = TextManager.translate["res_notif_2"].Replace("%1s", app_name);
         contents[2] = TextManager.translate["res_notif_3"].Replace("%1s", app_name);
@@ -36,10 +36,10 @@ public class IOSLocalNotif : MonoBehaviour
     public void createNotifs()
     {
         UnityEngine.iOS.NotificationServices.CancelAllLocalNotifications();
-        for (int i = 0; i < time.Length; i++)
+        for (int i = 0; i < days.Length; i++)
         {
             UnityEngine.iOS.LocalNotification notif = new UnityEngine.iOS.LocalNotification();
-            notif.fireDate = System.DateTime.Now.AddDays(time[i]);
+            notif.fireDate = System.DateTime.Now.AddDays(days[i]);
             notif.alertBody = contents[i];
             UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notif);
         }

@@ -16,7 +16,7 @@ public class CheatButtons : MonoBehaviour {
     }
     #endregion
 
-    public CheatButtons.EnumButtonType type;
+    public EnumButtonType type;
     public UISprite checker;
 
     // Use this for initialization

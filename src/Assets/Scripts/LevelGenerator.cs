@@ -347,14 +347,14 @@ public class LevelGenerator : MonoBehaviour
 			
 			
 			//Test is Xdistance = 0
-			int i_xJoueur = 1;
+			int i_cornerStep = 1;
 			if(i_Xdistance == 0)
 			{
-				i_xJoueur = 0;
+				i_cornerStep = 0;
 			}
 			
 			//Add vertical link between pipe ( ↑↓)
-			for(int k=1;k<i_Ydistance + i_xJoueur;k++)
+			for(int k=1;k<i_Ydistance + i_cornerStep;k++)
 			{
 				Vector2 newCoord = new Vector2(l_coord[i_last].x,l_coord[i_last].y + k * i_Yoperateur);
 				for(int l=0;l<l_coord.Count;l++)
@@ -388,17 +388,17 @@ public class LevelGenerator : MonoBehaviour
 		
 		for(int i=0;i<li_pipeConnected.Count;i++)
 		{
-			bool b = false;
+			bool found = false;
 			int i_index = 0;
 			for(int j=0;j<li_inactivesPipes.Count;j++)
 			{
 				if(li_inactivesPipes[j] == li_pipeConnected[i])
 				{
-					b = true;
+					found = true;
 					i_index = j;
 				}
 			}
-			if(b)
+			if(found)
 			{
 				li_inactivesPipes.RemoveAt(i_index);
 			}
@@ -472,14 +472,14 @@ public class LevelGenerator : MonoBehaviour
 		
 		
 		//Test is Xdistance = 0
-		int i_xJoueur = 1;
+		int i_cornerStep = 1;
 		if(i_Xdistance == 0)
 		{
-			i_xJoueur = 0;
+			i_cornerStep = 0;
 		}
 		
 		//Add vertical link between pipe ( ↑↓)
-		for(int k=1;k<i_Ydistance + i_xJoueur;k++)
+		for(int k=1;k<i_Ydistance + i_cornerStep;k++)
 		{
 			Vector2 newCoord = new Vector2(l_coord[li_pipeConnected[i_chooseBetween]].x,l_coord[li_pipeConnected[i_chooseBetween]].y + k * i_Yoperateur);
 			for(int l=0;l<l_coord.Count;l++)
@@ -507,17 +507,17 @@ public class LevelGenerator : MonoBehaviour
 		//Remove this pipe to the list (it's free now)
 		for(int i=0;i<li_pipeConnected.Count;i++)
 		{
-			bool b = false;
+			bool found = false;
 			int i_index = 0;
 			for(int j=0;j<li_inactivesPipes.Count;j++)
 			{
 				if(li_inactivesPipes[j] == li_pipeConnected[i])
 				{
-					b = true;
+					found = true;
 					i_index = j;
 				}
 			}
-			if(b)
+			if(found)
 			{
 				li_inactivesPipes.RemoveAt(i_index);
 			}

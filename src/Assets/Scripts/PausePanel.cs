@@ -225,48 +225,46 @@ public class PausePanel : MonoBehaviour {
 
             pipePause.PlayForward();
 
-            int theLevelNumber = 0;
-			int effectiveLevelNumber = 0;
+            int chapterNumber = 0;
+			int levelInChapter = 0;
 
 			if (SaveVar.Instance.isHardMode)
 			{
 				if (SaveVar.Instance.currentLevel % 20 != 0)
 				{
-					theLevelNumber = (SaveVar.Instance.currentLevelName / 20) + 1;
+					chapterNumber = (SaveVar.Instance.currentLevelName / 20) + 1;
 				}
 				else
 				{
-					theLevelNumber = SaveVar.Instance.currentLevelName / 20;
+					chapterNumber = SaveVar.Instance.currentLevelName / 20;
 				}
 
-				float j2 = (((float)SaveVar.Instance.currentLevelName / 20 - ((float)theLevelNumber - 1)) * 20);
-				effectiveLevelNumber = (int)j2;
+				levelInChapter = (int)(((float)SaveVar.Instance.currentLevelName / 20 - (chapterNumber - 1)) * 20);
 
 				if (lbl_highScore.gameObject.activeSelf)
 				{
 					lbl_highScore.gameObject.SetActive(false);
 				}
-				lbl_level.text = string.Format(ts_chapter.str, theLevelNumber) + "-" + effectiveLevelNumber;
+				lbl_level.text = string.Format(ts_chapter.str, chapterNumber) + "-" + levelInChapter;
 			}
 			else if (SaveVar.Instance.isNormalMode)
 			{
 				if (SaveVar.Instance.currentLevel % 20 != 0)
 				{
-					theLevelNumber = (SaveVar.Instance.currentLevelName / 20) + 1;
+					chapterNumber = (SaveVar.Instance.currentLevelName / 20) + 1;
 				}
 				else
 				{
-					theLevelNumber = SaveVar.Instance.currentLevelName / 20;
+					chapterNumber = SaveVar.Instance.currentLevelName / 20;
 				}
 
-				float j2 = (((float)SaveVar.Instance.currentLevelName / 20 - ((float)theLevelNumber - 1)) * 20);
-				effectiveLevelNumber = (int)j2;
+				levelInChapter = (int)(((float)SaveVar.Instance.currentLevelName / 20 - (chapterNumber - 1)) * 20);
 
 				if (lbl_highScore.gameObject.activeSelf)
 				{
 					lbl_highScore.gameObject.SetActive(false);
 				}
-				lbl_level.text = string.Format(ts_chapter.str, theLevelNumber) + "-" + effectiveLevelNumber;
+				lbl_level.text = string.Format(ts_chapter.str, chapterNumber) + "-" + levelInChapter;
 			}
 			else if (SaveVar.Instance.isArcadeMode)
 			{
@@ -793,7 +791,6 @@ public class PausePanel : MonoBehaviour {
 
         if (panelTuto.transform.localPosition == panelTuto.GetComponent<TweenPosition>().from)
         {
-            isTuto = true;
             isTuto = false;
             Time.timeScale = 1;
         }
@@ -886,7 +883,6 @@ public class PausePanel : MonoBehaviour {
 
         if (panelUnityAds.transform.localPosition == panelUnityAds.GetComponent<TweenPosition>().from)
         {
-            isUnityAds = true;
             isUnityAds = false;
             Time.timeScale = 1;
         }

@@ -363,9 +363,9 @@ public class Pipe_Detection : MonoBehaviour {
 		s_EB.valueCurrent = 100;
 		if (b_containCreature) {
 			var eb = GetComponent<EnergyBar3DBase> ();
-			var balist = new System.Collections.Generic.List<EnergyBar3DBase.AtlasTex>(eb.atlasTexturesBackground);
-			balist.RemoveAt (0);
-			eb.atlasTexturesBackground = balist.ToArray ();
+			var backgrounds = new System.Collections.Generic.List<EnergyBar3DBase.AtlasTex>(eb.atlasTexturesBackground);
+			backgrounds.RemoveAt (0);
+			eb.atlasTexturesBackground = backgrounds.ToArray ();
 			UIManager.Instance.creatures_save++;
 		}
 		if (b_canWater) {

@@ -13,8 +13,8 @@ public class Pipe_Rotation : MonoBehaviour {
 		TR_pipe = GetComponentInChildren<TweenRotation>();
 		t_pipe = TR_pipe.transform;
 		i_pipeRotate = (int)t_pipe.eulerAngles.z;
-		TR_pipe.from = new Vector3 (0, 0, (float)i_pipeRotate);
-		TR_pipe.to = new Vector3 (0, 0, (float)i_pipeRotate);
+		TR_pipe.from = new Vector3 (0, 0, i_pipeRotate);
+		TR_pipe.to = new Vector3 (0, 0, i_pipeRotate);
 	}
 
 	// Use this for initialization
@@ -32,8 +32,8 @@ public class Pipe_Rotation : MonoBehaviour {
 	public void Rotate(){
 		b_isRotate = true;
 		TR_pipe.ResetToBeginning();
-		TR_pipe.from = new Vector3 (0, 0, (float)i_pipeRotate);
-		TR_pipe.to = new Vector3 (0, 0, (float)i_targetRotate);
+		TR_pipe.from = new Vector3 (0, 0, i_pipeRotate);
+		TR_pipe.to = new Vector3 (0, 0, i_targetRotate);
 		TR_pipe.PlayForward ();
 	}
 

@@ -52,7 +52,7 @@ public class TutoPanel : MonoBehaviour {
 			StartCoroutine("Delay_ShowTuto",1f);
 			break;
 		case parametters.CH_Timer:
-			spr_tuto.spriteName = "SPR_ui_beast_alive"; ;
+			spr_tuto.spriteName = "SPR_ui_beast_alive";
 			lbl_tutoTitle.text = str_CH_TimerTitle.str;
 			lbl_tutoTexte.text = str_CH_Timer.str;
 			StartCoroutine("Delay_ShowTuto",0.5f);

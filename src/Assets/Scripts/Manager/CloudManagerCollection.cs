@@ -57,17 +57,16 @@ public class CloudManagerCollection : DataBehaviour
 	
 	public override int length()
 	{
-		string test = getStringToCloud();
-		Debug.Log("Data sent : " + test);
-		byte[] bt = Encoding.UTF8.GetBytes(test);
-		return bt.Length;
+		string cloudData = getStringToCloud();
+		Debug.Log("Data sent : " + cloudData);
+		return Encoding.UTF8.GetBytes(cloudData).Length;
 	}
 	
 	public override void fill(byte[] data, int start)
 	{
-		string test = getStringToCloud();
-		Debug.Log("Data sent : " + test);
-		byte[] bt = Encoding.UTF8.GetBytes(test);
+		string cloudData = getStringToCloud();
+		Debug.Log("Data sent : " + cloudData);
+		byte[] bt = Encoding.UTF8.GetBytes(cloudData);
 		foreach (byte _byte in bt)
 		{
 			data[start++]=_byte;
@@ -76,7 +75,7 @@ public class CloudManagerCollection : DataBehaviour
 
 	public override void sync( byte[] data, int start, int size, DataVersion exVersion )
 	{
-		string full = System.Text.Encoding.UTF8.GetString(data);
+		string full = Encoding.UTF8.GetString(data);
 		Debug.Log("Data received : "+full);
 		string[] arrString = full.Split("|".ToCharArray());
 
@@ -110,11 +109,11 @@ public class CloudManagerCollection : DataBehaviour
 
 			for(int j = 0; j < 5; j++)
 			{
-				string test = ((char)data[start]).ToString();
+				string cloudFlag = ((char)data[start]).ToString();
 				if(j==0)
 				{
 					// on regarde les étoiles
-					if (test == "F" || prefStat[j] == 'F')
+					if (cloudFlag == "F" || prefStat[j] == 'F')
 					{
 						final += "F";
 					}
@@ -126,7 +125,7 @@ public class CloudManagerCollection : DataBehaviour
 				else
 				{
 					// on regarde les médailles
-					if (test == "T" || prefStat[j] == 'T')
+					if (cloudFlag == "T" || prefStat[j] == 'T')
 					{
 						final += "T";
 					}
