@@ -26,8 +26,8 @@ public class EventDelegate
 		if (list != null && ev != null && !list.Contains(ev)) list.Add(ev);
 	}
 
-	// Calls the method (any visibility, no arguments) on the target. Like NGUI, nothing happens when the
-	// target is gone or has no such method. Returns whether it was called.
+	// Calls the method (any visibility, no arguments) on the target. Like NGUI, nothing is called when the
+	// target is gone; a missing method is logged as a warning. Returns whether it was called.
 	public bool Execute()
 	{
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;

@@ -136,8 +136,7 @@ public abstract class UITweener : MonoBehaviour
 			catch (Exception e)
 			{
 				// Logged like any script callback's exception; the other delegates still run.
-				EngineLoop.Exceptions.Add(e);
-				Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+				EngineLoop.Report(e);
 			}
 		}
 

@@ -20,20 +20,14 @@ namespace UnityEngine.Advertisements
 		static bool videoReady;
 		static ShowResult videoOutcome;
 
-		// What the service received: the game id given to Initialize, and one "zone result" line per Show.
-		public static string gameId;
-		public static bool testMode;
+		// What the service received: one "zone result" line per Show.
 		public static readonly List<string> shows = new List<string>();
 
 		// The game runs on a device where the service is available.
 		public static bool isSupported { get { return true; } }
 
-		public static bool isInitialized { get { return gameId != null; } }
-
 		public static void Initialize(string appId, bool testMode = false)
 		{
-			gameId = appId;
-			Advertisement.testMode = testMode;
 			Debug.Log("[ads] initialized with game id " + appId + (testMode ? " (test mode)" : ""));
 		}
 

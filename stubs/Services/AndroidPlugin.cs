@@ -20,12 +20,12 @@ namespace AndroidPlugin
 		// The calls the plugin received, oldest first, one line each: the method and its arguments.
 		public static readonly List<string> calls = new List<string>();
 
-		static global::EventHandler _handler;
-		public static global::EventHandler handler { get { return _handler; } }
+		static EventHandler _handler;
+		public static EventHandler handler { get { return _handler; } }
 
 		// The game's handler of the plugin's callbacks. As on the device, a player who signed in before is
 		// signed in again silently: the handler hears GameServices_onSignInSucceeded.
-		public static void setEventHandler(global::EventHandler eventHandler)
+		public static void setEventHandler(EventHandler eventHandler)
 		{
 			record("setEventHandler " + (eventHandler == null ? "null" : eventHandler.GetType().Name));
 			_handler = eventHandler;
@@ -41,7 +41,7 @@ namespace AndroidPlugin
 		{
 			get
 			{
-				string path = System.Environment.GetEnvironmentVariable("PLUMBER_PLAYGAMES");
+				string path = Environment.GetEnvironmentVariable("PLUMBER_PLAYGAMES");
 				if (string.IsNullOrEmpty(path))
 				{
 					path = Path.Combine(Path.GetTempPath(), "plumber2_playgames.json");
@@ -55,7 +55,7 @@ namespace AndroidPlugin
 			calls.Add(call);
 		}
 
-		internal static void send(string name, Action<global::EventHandler> message)
+		internal static void send(string name, Action<EventHandler> message)
 		{
 			PluginMessages.post(name, message);
 		}
@@ -68,14 +68,14 @@ namespace AndroidPlugin
 		{
 			public int frame;
 			public string name;
-			public Action<global::EventHandler> call;
+			public Action<EventHandler> call;
 		}
 
 		static PluginMessages runner;
 		static int frame;
 		static readonly Queue<Message> queue = new Queue<Message>();
 
-		internal static void post(string name, Action<global::EventHandler> call)
+		internal static void post(string name, Action<EventHandler> call)
 		{
 			Message m = new Message();
 			m.frame = frame;
@@ -103,7 +103,7 @@ namespace AndroidPlugin
 			while (queue.Count > 0 && queue.Peek().frame < frame - 1)
 			{
 				Message m = queue.Dequeue();
-				global::EventHandler h = Plugin.handler;
+				EventHandler h = Plugin.handler;
 				if (h == null)
 				{
 					Debug.LogWarning("[plugin] no event handler for " + m.name);
@@ -316,7 +316,6 @@ namespace AndroidPlugin
 		public static string appOfTheDay = Environment.GetEnvironmentVariable("PLUMBER_APP_OF_THE_DAY");
 
 		// The last share sheet: text, subject, title, url (null before any share).
-		public static string[] lastShare;
 
 		public static void track(string page)
 		{
@@ -360,7 +359,6 @@ namespace AndroidPlugin
 		public static void share(string text, string subject, string title, string url)
 		{
 			Plugin.record("share " + text + "|" + subject + "|" + title + "|" + url);
-			lastShare = new string[] { text, subject, title, url };
 			Debug.Log("[zalrivia] share sheet \"" + title + "\": subject \"" + subject + "\", text \"" + text + "\", link " + url);
 		}
 

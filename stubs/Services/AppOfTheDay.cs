@@ -5,16 +5,11 @@ using UnityEngine;
 public class AppOfTheDay : MonoBehaviour
 {
 	public string key;
-	public bool ready;
 
 	public void AppOfTheDayReady(string key)
 	{
 		this.key = key;
-		ready = true;
-		if (!gameObject.activeSelf)
-		{
-			gameObject.SetActive(true);
-		}
+		gameObject.SetActive(true);
 		Debug.Log("[promo] app of the day button shows " + key);
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public AudioClip() { }
 		public AudioClip(string name) { this.name = name; }
 	}
 
@@ -82,7 +81,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool value; return bools.TryGetValue(name, out value) && value; }
 	}
 
 	public struct Keyframe

@@ -211,7 +211,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
-			Coroutine co = new Coroutine { owner = owner, methodName = methodName };
+			Coroutine co = new Coroutine { methodName = methodName };
 			if (routine == null)
 			{
 				co.done = true;
@@ -237,7 +237,6 @@ namespace UnityEngine
 				catch (Exception e)
 				{
 					Report(e);
-					more = false;
 					co.stack.Clear();
 					co.done = true;
 					return;
@@ -329,9 +328,9 @@ namespace UnityEngine
 		{
 			if (suppressAwake > 0 || go.isPrefab || !go.activeInHierarchy)
 				return;
-			List<Behaviour> woken = new List<Behaviour>();
-			CollectBehaviours(go.transform, woken);
-			foreach (Behaviour b in woken)
+			List<Behaviour> toWake = new List<Behaviour>();
+			CollectBehaviours(go.transform, toWake);
+			foreach (Behaviour b in toWake)
 				if (!b.destroyed && b.gameObject.activeInHierarchy)
 					Wake(b);
 		}
@@ -408,7 +407,7 @@ namespace UnityEngine
 
 		// Copies a GameObject hierarchy (or a component's), its components and their fields; references into the
 		// copied hierarchy are pointed at the copies. The copy wakes up like a newly loaded object.
-		internal static Object Instantiate(Object original, Transform parent)
+		internal static Object Instantiate(Object original)
 		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -426,8 +425,6 @@ namespace UnityEngine
 			{
 				suppressAwake--;
 			}
-			if (parent != null)
-				copy.transform.parent = parent;
 			Activate(copy);
 			return original is GameObject ? copy : map[original];
 		}
@@ -448,10 +445,10 @@ namespace UnityEngine
 			{
 				if (c is Transform || c.destroyed)
 					continue;
-				Component cc = copy.AddComponent(c.GetType());
-				map[c] = cc;
+				Component componentCopy = copy.AddComponent(c.GetType());
+				map[c] = componentCopy;
 				if (c is Behaviour)
-					((Behaviour)cc).enabled = ((Behaviour)c).enabled;
+					((Behaviour)componentCopy).enabled = ((Behaviour)c).enabled;
 			}
 			foreach (Transform child in st.children)
 			{

@@ -47,12 +47,9 @@ namespace UnityEngine
 				go.transform.root.gameObject.keptOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original) { return EngineLoop.Instantiate(original, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)EngineLoop.Instantiate(original, null); }
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = EngineLoop.Instantiate(original, null);
+			Object copy = EngineLoop.Instantiate(original);
 			Transform t = copy is GameObject ? ((GameObject)copy).transform : (copy as Component)?.transform;
 			if (t != null)
 			{
@@ -80,8 +77,6 @@ namespace UnityEngine
 
 		public int layer;
 		public string tag = "Untagged";
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -173,14 +168,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components)
-				if (type.IsInstanceOfType(c) && !c.destroyed)
-					return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
@@ -237,7 +224,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public override string name
 		{
@@ -246,7 +232,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -277,7 +262,6 @@ namespace UnityEngine
 
 	public class Coroutine
 	{
-		internal MonoBehaviour owner;
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
@@ -360,12 +344,6 @@ namespace UnityEngine
 		{
 			get { return Quaternion.Euler(eulerAngles); }
 			set { eulerAngles = value.eulerAngles; }
-		}
-
-		public Quaternion localRotation
-		{
-			get { return Quaternion.Euler(localEulerAngles); }
-			set { localEulerAngles = value.eulerAngles; }
 		}
 
 		public Vector3 lossyScale

@@ -15,12 +15,12 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 
-		internal static void Advance(float frame)
+		internal static void Advance(float frameTime)
 		{
-			unscaledDeltaTime = frame;
-			deltaTime = frame * timeScale;
+			unscaledDeltaTime = frameTime;
+			deltaTime = frameTime * timeScale;
 			time += deltaTime;
-			unscaledTime += frame;
+			unscaledTime += frameTime;
 		}
 
 		internal static void Reset()
