@@ -176,7 +176,7 @@ public class GameManager : MonoBehaviour {
         l_allBonusX2 = new List<PipeScript>();
 		bonusType.gameObject.SetActive(false);
 		
-		if(SaveVar.Instance.isNormalMode){
+		if(SaveVar.Instance != null && SaveVar.Instance.isNormalMode){
 			int chapter = 0;
 			if(SaveVar.Instance.currentLevelName % 20 != 0){
 				chapter = (SaveVar.Instance.currentLevelName/20)+1;
@@ -186,7 +186,7 @@ public class GameManager : MonoBehaviour {
 			SaveVar.Instance.prefLastChapterN.val = chapter;
 			PluginScript.Instance.track("ingame/normal/" + chapter.ToString("D2") + "/" + (SaveVar.Instance.currentLevelName - (chapter - 1)*20).ToString("D2"));
 			
-		}else if(SaveVar.Instance.isHardMode){
+		}else if(SaveVar.Instance != null && SaveVar.Instance.isHardMode){
 			int chapter = 0;
 			if(SaveVar.Instance.currentLevelName % 20 != 0){
 				chapter = (SaveVar.Instance.currentLevelName/20)+1;
@@ -196,7 +196,7 @@ public class GameManager : MonoBehaviour {
 			SaveVar.Instance.prefLastChapterH.val = chapter;
 			PluginScript.Instance.track("ingame/timeattack/" + chapter.ToString("D2") + "/" + (SaveVar.Instance.currentLevelName - (chapter - 1)*20).ToString("D2"));
 		
-		}else if(SaveVar.Instance.isArcadeMode){
+		}else if(SaveVar.Instance != null && SaveVar.Instance.isArcadeMode){
 			PluginScript.Instance.track("ingame/arcade");
 		}
 
@@ -1553,7 +1553,7 @@ public class GameManager : MonoBehaviour {
 		particle_explosion.gameObject.SetActive(true);
 		particle_explosion.Play();
 		particle_smoke.gameObject.SetActive(true);
-			for(int i = 0; i < LevelGenerator.Instance.l_allPipes.Count-1; i++){
+			for(int i = 0; i < LevelGenerator.Instance.l_allPipes.Count; i++){
 				LevelGenerator.Instance.l_allPipes[i].GetComponent<PipeScript>().initSprite = LevelGenerator.Instance.l_allPipes[i].GetComponent<PipeScript>().TP_pipe.GetComponentInChildren<UISprite>().spriteName;
 				int random = Random.Range(0,9);
 				switch(random){
@@ -1607,7 +1607,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void ResetExplosion(){
-			for(int i = 0; i < LevelGenerator.Instance.l_allPipes.Count-1; i++){
+			for(int i = 0; i < LevelGenerator.Instance.l_allPipes.Count; i++){
 				LevelGenerator.Instance.l_allPipes[i].SetActive(true);
 				PipeScript t_pipeScript = LevelGenerator.Instance.l_allPipes[i].GetComponent<PipeScript>();
 				t_pipeScript.TP_pipe.GetComponentInChildren<UISprite>().spriteName = t_pipeScript.initSprite;

@@ -150,7 +150,7 @@ public class PausePanel : MonoBehaviour {
         modeleNinepatchUnityAds.GetComponent<TweenScale>().ResetToBeginning();
         panelUnityAds.GetComponent<TweenPosition>().ResetToBeginning();
 
-        modeleNinepatchTuto.localScale = new Vector2(modeleNinepatchUnityAds.localScale.x, initNinepatchSize);
+        modeleNinepatchUnityAds.localScale = new Vector2(modeleNinepatchUnityAds.localScale.x, initNinepatchSize);
 
         tweenAlpha = panelUnityAds.GetComponentsInChildren<TweenAlpha>();
 

@@ -96,13 +96,18 @@ public class SoundEventManager : MonoBehaviour
     }
 
     // Moves the volume from start to target over fade seconds, in unscaled time (the pause does not hold it);
-    // a loop faded to 0 stops.
+    // a loop faded to 0 stops. A fade gives up when a later fade or play of the loop has set the volume.
     IEnumerator Fade(AudioSource source, float start, float target, float fade)
     {
         for (float t = 0f; t < fade; t += Time.unscaledDeltaTime)
         {
-            source.volume = Mathf.Lerp(start, target, t / fade);
+            float volume = Mathf.Lerp(start, target, t / fade);
+            source.volume = volume;
             yield return null;
+            if (source.volume != volume)
+            {
+                yield break;
+            }
         }
         source.volume = target;
         if (target <= 0f)
