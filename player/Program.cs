@@ -45,7 +45,11 @@ public static class Program
 						Console.WriteLine("> unknown key " + argument);
 					break;
 				case "wait":
-					EngineLoop.RunSeconds(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+					float seconds;
+					if (float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+						EngineLoop.RunSeconds(seconds);
+					else
+						Console.WriteLine("> not a number of seconds: " + argument);
 					break;
 				case "pause":
 				case "resume":
